@@ -462,8 +462,8 @@ public class CameraManager : MonoBehaviour
 
     public void SetCameraAngle(int AngleID, bool IsUserSet = false)
     {
-        // Checks the current field, not AngleID, so a value pushed past 4 by NextCameraAngle wraps
-        // back to 0 here.
+        // A value pushed past 4 by NextCameraAngle wraps back to 0 here.
+        CameraAngle = AngleID;
         if (CameraAngle < 0 || CameraAngle >= 5)
         {
             CameraAngle = 0;

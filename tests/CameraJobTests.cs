@@ -108,6 +108,9 @@ public class CameraJobTests
             Assert.Equal(Names[Angle], Message.text);
             Assert.Equal(Angle, PlayerPrefs.GetInt("CameraAngle"));
         }
+        Cameras.SetCameraAngle(4);
+        Assert.Equal(4, Cameras.CameraAngle);
+        Assert.Equal(4, PlayerPrefs.GetInt("CameraAngle"));
     }
 
     [Fact]

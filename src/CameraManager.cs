@@ -553,9 +553,7 @@ public class CameraManager : MonoBehaviour
     public void NextCameraAngle()
     {
         HasCameraAngleBeenChangedThisSession = true;
-        // The compound assignment already increments; the outer assignment just writes the same
-        // value back.
-        CameraAngle = CameraAngle += 1;
+        CameraAngle += 1;
         SetCameraAngle(CameraAngle, true);
     }
 }

@@ -483,9 +483,8 @@ public class CameraManager : MonoBehaviour
                         UpdateFOV(false);
                         SetCameraCullingMask(ThirdPersonLayerMask);
 
-                        // These values seed the smoothing in UpdateIngameCam; the double semicolon
-                        // is only an empty statement.
-                        LastFPDistance = UseFPSValues == true ? 22 : 9; ;
+                        // These values seed the smoothing in UpdateIngameCam.
+                        LastFPDistance = UseFPSValues == true ? 22 : 9;
                         LastWantedHeightAdjustment = UseFPSValues == true ? 11 : 5;
 
                         if (IsUserSet)
@@ -497,7 +496,7 @@ public class CameraManager : MonoBehaviour
                         UpdateFOV(true);
                         SetCameraCullingMask(FirstPersonLayerMask);
 
-                        LastFPDistance = UseFPSValues == true ? 28 : 9.5f; ;
+                        LastFPDistance = UseFPSValues == true ? 28 : 9.5f;
                         LastWantedHeightAdjustment = 0;
 
 
@@ -515,7 +514,7 @@ public class CameraManager : MonoBehaviour
                         UpdateFOV(false);
                         SetCameraCullingMask(ThirdPersonLayerMask);
 
-                        LastFPDistance = UseFPSValues == true ? 28 : 9; ;
+                        LastFPDistance = UseFPSValues == true ? 28 : 9;
                         LastWantedHeightAdjustment = 9;
 
 

@@ -110,7 +110,7 @@ public class CameraManager : MonoBehaviour
     {
         float OffsetFOV = ActiveFOVFull - 60.0f;
         IsHalfFOVMode = UseHalfed;
-        MainCamera.fieldOfView = 60.0f + (OffsetFOV * (UseHalfed == true ? 0.5f : 1.0f));
+        MainCamera.fieldOfView = 60.0f + (OffsetFOV * (UseHalfed ? 0.5f : 1.0f));
     }
 
 
@@ -365,7 +365,7 @@ public class CameraManager : MonoBehaviour
         // camera.
         if (_targetVelocity.magnitude > 1.0f)
         {
-            LastVelocity = DoLerp == true ? Vector3.Lerp(LastVelocity, _targetVelocity, (UseVelocityOverride == true ? 25.0f : 5.0f) * Time.unscaledDeltaTime) : _targetVelocity;
+            LastVelocity = DoLerp ? Vector3.Lerp(LastVelocity, _targetVelocity, (UseVelocityOverride ? 25.0f : 5.0f) * Time.unscaledDeltaTime) : _targetVelocity;
             // Converts radians to degrees, measured from +Z toward +X; for example, velocity
             // (1,0,1) gives 45.
             LastTargetAngle = (Mathf.Atan2(LastVelocity.x, LastVelocity.z) * 180 / Mathf.PI);
@@ -394,14 +394,14 @@ public class CameraManager : MonoBehaviour
 
         WantedHeightAddition += ManualHeightChange;
         if (CameraAngle == 0)
-            WantedHeightAddition = DoLerp == true ? Mathf.Lerp(LastWantedHeightAdjustment, WantedHeightAddition, Time.deltaTime) : WantedHeightAddition;
+            WantedHeightAddition = DoLerp ? Mathf.Lerp(LastWantedHeightAdjustment, WantedHeightAddition, Time.deltaTime) : WantedHeightAddition;
         LastWantedHeightAdjustment = WantedHeightAddition;
 
         VerticalPosition += WantedHeightAddition;
         //Calculation for wanted angle
         float AngleToMove = self.eulerAngles.y;
         // The manual angle counts only while the manual timer is running.
-        AngleToMove = DoLerp == true ? Mathf.LerpAngle(AngleToMove, LastTargetAngle + (ManualControlTimer > 0 ? ManualAngleChange : 0), 3.0f * Time.unscaledDeltaTime) : LastTargetAngle;
+        AngleToMove = DoLerp ? Mathf.LerpAngle(AngleToMove, LastTargetAngle + (ManualControlTimer > 0 ? ManualAngleChange : 0), 3.0f * Time.unscaledDeltaTime) : LastTargetAngle;
 
         Quaternion CurrentRotationTransform = Quaternion.Euler(0F, AngleToMove, 0F);
 
@@ -413,7 +413,7 @@ public class CameraManager : MonoBehaviour
         float WantedDistanceOffset = 4.5f;
         WantedDistanceOffset += ManualZoomChange;
         if (CameraAngle == 0)
-            WantedDistanceOffset = DoLerp == true ? Mathf.Lerp(LastFPDistance, WantedDistanceOffset, Time.deltaTime) : WantedDistanceOffset;
+            WantedDistanceOffset = DoLerp ? Mathf.Lerp(LastFPDistance, WantedDistanceOffset, Time.deltaTime) : WantedDistanceOffset;
         LastFPDistance = WantedDistanceOffset;
 
         switch (CameraAngle)
@@ -441,12 +441,12 @@ public class CameraManager : MonoBehaviour
 
         // With LerpValue 1 at 60 fps, the factor is about 0.5 per step, so the camera closes half
         // the gap each time.
-        self.position = DoLerp == true ? Vector3.Lerp(self.position, WantedPosition, LerpValue * Time.smoothDeltaTime * 30) : WantedPosition;
+        self.position = DoLerp ? Vector3.Lerp(self.position, WantedPosition, LerpValue * Time.smoothDeltaTime * 30) : WantedPosition;
 
         // Aims above the vehicle's root: 0.75 in the side view, 1.5 in the others.
         Quaternion WantedLookAt = Quaternion.LookRotation((target.position + targetOffset   + (Vector3.up * (CameraAngle == 2 ? 0.75f : 1.5f))) - self.position);
         WantedLookAt *= Quaternion.Euler(new Vector3(LookChangePercent * 10.0f, 0.0f, 0.0f));
-        self.rotation = DoLerp == true ? Quaternion.Lerp(self.rotation, WantedLookAt, LerpValue) : WantedLookAt;
+        self.rotation = DoLerp ? Quaternion.Lerp(self.rotation, WantedLookAt, LerpValue) : WantedLookAt;
         
     }
 
@@ -484,8 +484,8 @@ public class CameraManager : MonoBehaviour
                         SetCameraCullingMask(ThirdPersonLayerMask);
 
                         // These values seed the smoothing in UpdateIngameCam.
-                        LastFPDistance = UseFPSValues == true ? 22 : 9;
-                        LastWantedHeightAdjustment = UseFPSValues == true ? 11 : 5;
+                        LastFPDistance = UseFPSValues ? 22 : 9;
+                        LastWantedHeightAdjustment = UseFPSValues ? 11 : 5;
 
                         if (IsUserSet)
                             IngameMessageManager.Instance.ShowMessage("Full View Camera", 1.0f, 0.2f, true);
@@ -496,7 +496,7 @@ public class CameraManager : MonoBehaviour
                         UpdateFOV(true);
                         SetCameraCullingMask(FirstPersonLayerMask);
 
-                        LastFPDistance = UseFPSValues == true ? 28 : 9.5f;
+                        LastFPDistance = UseFPSValues ? 28 : 9.5f;
                         LastWantedHeightAdjustment = 0;
 
 
@@ -514,7 +514,7 @@ public class CameraManager : MonoBehaviour
                         UpdateFOV(false);
                         SetCameraCullingMask(ThirdPersonLayerMask);
 
-                        LastFPDistance = UseFPSValues == true ? 28 : 9;
+                        LastFPDistance = UseFPSValues ? 28 : 9;
                         LastWantedHeightAdjustment = 9;
 
 

@@ -305,7 +305,6 @@ public class CameraManager : MonoBehaviour
         yield return null;
         yield return new WaitForSeconds(1.25f);
         DisableOverrideVelocity();
-        yield break;
     }
 
     public void EnableOverrideVelocity(Vector3 WantedVelocity, bool TireSkid = false)
